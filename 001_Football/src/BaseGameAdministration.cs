@@ -17,8 +17,6 @@ using SilentEngine.HUD;
 
 namespace Football
 {
-    public delegate void GameEvent();
-
     public class BaseGameAdministration : DrawableGameComponent
     {
         #region Fields
@@ -86,7 +84,7 @@ namespace Football
 
             _character.gravity = _gravity;
 
-            _powerUpHUD = new PowerUpHUD(base.Game, 2, Arrangement.Left, new Vector2(120, 70),
+            _powerUpHUD = new PowerUpHUD(base.Game, 2, Arrangement.Horizontal, new Vector2(120, 70),
                 5, _character.Luck, _powerUpTime);
 
             _powerUpHUD.PowerDownDispatcher += new PowerUpHandler(HandleBadLuck);

@@ -10,10 +10,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-using SilentEngine.Input;
 using SilentEngine.Sound;
-using SilentEngine.Game_2D.Admin;
-using SilentEngine.Game_2D.Phys;
 using SilentEngine.Game_2D.Sprites;
 using SilentEngine.Game_2D.Collision;
 using SilentEngine.Game_2D;
@@ -47,6 +44,7 @@ namespace Football
         public event GameEvent BackToMain, Restart, Next, Exit;
 
         public bool InOptions { get; private set; }
+        public GameState State { get { return this._gameState; } }
         public string Unlocked { get; set; }
         public bool TouchDownCoins { get; set; }
 
@@ -195,7 +193,7 @@ namespace Football
                     FXPlayer.Pitch = 0f;
 
                     // Life bonus is 3 for three or more lives left, 2 for two lives and 1
-                    // otherwise. It is added only in Standard mode.
+                    // otherwise. It is added only in Saison mode.
                     int bonus = 1;
                     if (this._character.Lives >= 3)
                     {
@@ -219,7 +217,7 @@ namespace Football
                         bonus2 = (this.AbsoluteX + this._character.X) * 10;
                     }
 
-                    if (this._gameMode == GameMode.Standard)
+                    if (this._gameMode == GameMode.Saison)
                     {
                         this.FinishedGame(bonus + bonus2);
                     }

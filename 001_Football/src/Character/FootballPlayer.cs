@@ -11,9 +11,6 @@ using SilentEngine.Game_2D;
 
 namespace Football.Character
 {
-    public delegate void EndBling();
-    public delegate void EndCrash();
-
     public class FootballPlayer : AnimatedCharacter
     {
         #region Fields

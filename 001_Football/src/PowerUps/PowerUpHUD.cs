@@ -8,8 +8,6 @@ using SilentEngine.Sound;
 
 namespace Football.PowerUps
 {
-    public delegate void PowerUpHandler(PowerUp powerUp);
-
     public class PowerUpHUD
     {
         #region Fields
@@ -234,7 +232,7 @@ namespace Football.PowerUps
                     positionOffset.X += this.emptySlotSprite.Width;
                 else if (this.arrangement == Arrangement.Vertical)
                     positionOffset.Y += this.emptySlotSprite.Height;
-                else if (this.arrangement == Arrangement.DiagonalDownRight)
+                else if (this.arrangement == Arrangement.DiagonalLeftTop)
                 {
                     positionOffset.X += this.emptySlotSprite.Width;
                     positionOffset.Y += this.emptySlotSprite.Height;

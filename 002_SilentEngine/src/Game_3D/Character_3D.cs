@@ -2,8 +2,6 @@ using Microsoft.Xna.Framework;
 using System;
 using SilentEngine.Game_3D.View;
 using SilentEngine.Physics;
-using SilentEngine.Game_Base;
-using SilentEngine.Menu.Base;
 
 namespace SilentEngine.Game_3D
 {

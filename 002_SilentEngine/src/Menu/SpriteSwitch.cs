@@ -47,10 +47,6 @@ namespace SilentEngine.Menu
 
         #region Public Event Delegates
         /// <summary>
-        /// Delegate for the event of a state change
-        /// </summary>
-        public delegate void StateChanged(string name, string newState);
-        /// <summary>
         /// Event for the switch - if you want to know about a state change
         /// </summary>
         public event StateChanged StateChangedEvent;

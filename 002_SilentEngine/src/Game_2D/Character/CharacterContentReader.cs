@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using SilentEngine.Math;
 using SilentEngine.Game_2D.Sprites;
 
 namespace SilentEngine.Game_2D.Character
@@ -25,9 +24,7 @@ namespace SilentEngine.Game_2D.Character
             Texture2D spriteTexture = input.ReadObject<Texture2D>();
             int spriteWidth = input.ReadInt32();
             int spriteHeight = input.ReadInt32();
-            // The width is read before the height, but the Sprite constructor is passed height
-            // first.
-            newPlayerableObject.Sprite = new Sprite(spriteTexture, spriteHeight, spriteWidth);
+            newPlayerableObject.Sprite = new Sprite(spriteTexture, spriteWidth, spriteHeight);
 
             // Get shadow Sprite
             Texture2D shadowTexture = input.ReadObject<Texture2D>();

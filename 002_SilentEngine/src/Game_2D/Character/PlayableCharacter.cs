@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Design;
 using SilentEngine.Controlls;
 using SilentEngine.Game_2D.Collision;
 using SilentEngine.Game_2D.Sprites;
-using SilentEngine.Math;
 using SilentEngine.Physics;
 
 namespace SilentEngine.Game_2D.Character
@@ -202,8 +201,8 @@ namespace SilentEngine.Game_2D.Character
                 // updated.
                 if (Z >= 0)
                 {
-                    // Gravity is subtracted once per frame without scaling by elapsed time, so the
-                    // arc depends on the frame rate while the movement itself does not.
+                    // Gravity is subtracted once per frame; the device scales it by the frame's
+                    // elapsed time.
                     _CurrentZSpeed -= (float)gravity;
                     // The int cast truncates, so very small speeds or frame times give no change
                     // in Z.

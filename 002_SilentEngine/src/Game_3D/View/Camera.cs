@@ -127,8 +127,8 @@ namespace SilentEngine.Game_3D.View
             _Position.Y += _CurrentTranslation.Y * (float)System.Math.Cos(_Direction.X) * (float)System.Math.Cos(_Direction.Z);
             _Position.Z += _CurrentTranslation.Y * (float)System.Math.Sin(_Direction.X);
 
-            _Position.X += _CurrentTranslation.Y * (float)System.Math.Sin(_Direction.Y);
-            _Position.Y += _CurrentTranslation.Y * (float)System.Math.Sin(_Direction.X);
+            _Position.X += _CurrentTranslation.Z * (float)System.Math.Sin(_Direction.Y);
+            _Position.Y += _CurrentTranslation.Z * (float)System.Math.Sin(_Direction.X);
             _Position.Z += _CurrentTranslation.Z * (float)System.Math.Cos(_Direction.Y) * (float)System.Math.Cos(_Direction.X);
 
             // The angles in _Direction only drive the position maths above; the view matrix is
@@ -140,13 +140,13 @@ namespace SilentEngine.Game_3D.View
                 _Direction.Y = _Direction.Y % (float)(2 * System.Math.PI);
 
             if(_Direction.Y < 0)
-                _Direction.Y = (float)(System.Math.PI * 2) - _Direction.X;
+                _Direction.Y = (float)(System.Math.PI * 2) + _Direction.Y;
 
             if (_Direction.Z > 2 * System.Math.PI)
                 _Direction.Z = _Direction.Z % (float)(2 * System.Math.PI);
 
             if (_Direction.Z < 0)
-                _Direction.Z = (float)(System.Math.PI * 2) - _Direction.X;
+                _Direction.Z = (float)(System.Math.PI * 2) + _Direction.Z;
 
             // Clearing here makes every Translate and Rotate call last for exactly one frame.
             _CurrentTranslation = Vector3.Zero;

@@ -1,0 +1,75 @@
+// Stand-in for the console's game pad, which these machines lack. It attaches an SDL virtual game
+// controller to the SDL that MonoGame has started and drives it from the keyboard: arrow keys are
+// the left stick, Space A, Escape B, X and Y keys X and Y, Enter Start. The game reads it through
+// GamePad.GetState like a real pad.
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+
+namespace PadLauncher
+{
+    public class KeyboardPad : GameComponent
+    {
+        // SDL_GameControllerButton and SDL_GameControllerAxis numbers
+        const int ButtonA = 0, ButtonB = 1, ButtonX = 2, ButtonY = 3, ButtonStart = 6, AxisLeftX = 0, AxisLeftY = 1;
+
+        [DllImport("SDL2")] static extern int SDL_JoystickAttachVirtual(int type, int axes, int buttons, int hats);
+        [DllImport("SDL2")] static extern IntPtr SDL_JoystickOpen(int deviceIndex);
+        [DllImport("SDL2")] static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
+        [DllImport("SDL2")] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+
+        static KeyboardPad()
+        {
+            // The libSDL2 that MonoGame ships and has already loaded.
+            string sdl = Path.Combine(AppContext.BaseDirectory, "runtimes",
+                "linux-" + RuntimeInformation.ProcessArchitecture.ToString().ToLowerInvariant(), "native", "libSDL2-2.0.so.0");
+            NativeLibrary.SetDllImportResolver(typeof(KeyboardPad).Assembly,
+                (name, assembly, path) => name == "SDL2" ? NativeLibrary.Load(sdl) : IntPtr.Zero);
+        }
+
+        IntPtr _joystick;
+
+        public KeyboardPad(Game game)
+            : base(game)
+        {
+            // Type 1 is a game controller: 6 axes, 15 buttons, no hats.
+            _joystick = SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, 15, 0));
+        }
+
+        /// <summary>
+        /// Sets the virtual pad from the keyboard: sticks in -32768..32767, up is negative.
+        /// </summary>
+        public void Set(bool left, bool right, bool up, bool down, bool a, bool b, bool x, bool y, bool start)
+        {
+            SDL_JoystickSetVirtualAxis(_joystick, AxisLeftX, (short)(left ? -32768 : right ? 32767 : 0));
+            SDL_JoystickSetVirtualAxis(_joystick, AxisLeftY, (short)(up ? -32768 : down ? 32767 : 0));
+            SDL_JoystickSetVirtualButton(_joystick, ButtonA, (byte)(a ? 1 : 0));
+            SDL_JoystickSetVirtualButton(_joystick, ButtonB, (byte)(b ? 1 : 0));
+            SDL_JoystickSetVirtualButton(_joystick, ButtonX, (byte)(x ? 1 : 0));
+            SDL_JoystickSetVirtualButton(_joystick, ButtonY, (byte)(y ? 1 : 0));
+            SDL_JoystickSetVirtualButton(_joystick, ButtonStart, (byte)(start ? 1 : 0));
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            KeyboardState k = Keyboard.GetState();
+            Set(k.IsKeyDown(Keys.Left), k.IsKeyDown(Keys.Right), k.IsKeyDown(Keys.Up), k.IsKeyDown(Keys.Down),
+                k.IsKeyDown(Keys.Space), k.IsKeyDown(Keys.Escape), k.IsKeyDown(Keys.X), k.IsKeyDown(Keys.Y), k.IsKeyDown(Keys.Enter));
+            base.Update(gameTime);
+        }
+    }
+
+    static class Program
+    {
+        static void Main()
+        {
+            using (Football.Main game = new Football.Main())
+            {
+                game.Components.Add(new KeyboardPad(game));
+                game.Run();
+            }
+        }
+    }
+}
