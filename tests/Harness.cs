@@ -46,18 +46,40 @@ namespace Tests
         /// <summary>
         /// Updates and draws the game for the given number of frames of 1/60 s.
         /// </summary>
-        public static void Step(Game game, int frames = 1)
+        public static void Step(Game game, int frames = 1, bool draw = true)
         {
             for (int i = 0; i < frames; i++)
             {
                 UpdateMethod.Invoke(game, new object[] { Frame });
-                DrawMethod.Invoke(game, new object[] { Frame });
+                if (draw)
+                    DrawMethod.Invoke(game, new object[] { Frame });
             }
         }
 
+        /// <summary>
+        /// A private field of the object or of a class it derives from.
+        /// </summary>
         public static object Field(object target, string name)
         {
-            return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+            for (Type type = target.GetType(); ; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+                if (field != null)
+                    return field.GetValue(target);
+            }
+        }
+
+        /// <summary>
+        /// Holds the pad stand-in's buttons (A, B, X, Y, Start, Up, Down, Left, Right) for one
+        /// frame, then lets go for one frame.
+        /// </summary>
+        public static void Press(Game game, PadLauncher.KeyboardPad pad, string button, int frames = 1)
+        {
+            pad.Set(button == "Left", button == "Right", button == "Up", button == "Down", button == "A", button == "B",
+                button == "X", button == "Y", button == "Start");
+            Step(game, frames);
+            pad.Set(false, false, false, false, false, false, false, false, false);
+            Step(game);
         }
     }
 }

@@ -1,17 +1,75 @@
+using System;
 using System.Linq;
 using Football;
+using Football.Character;
 using Microsoft.Xna.Framework;
+using PadLauncher;
 using Xunit;
 
 namespace Tests
 {
-    public class MainTests
+    /// <summary>
+    /// The game from its start, driven through the pad stand-in.
+    /// </summary>
+    public class MainTests : IDisposable
     {
+        Main _game;
+
+        /// <summary>
+        /// The pad device is static: a finished test's game stops listening to it.
+        /// </summary>
+        public void Dispose()
+        {
+            if (_game != null)
+                SilentEngine.Controlls.GamePadDevice.Discard(_game, PlayerIndex.One);
+        }
+
+        static GameAdministration Level(Main game)
+        {
+            return game.Components.OfType<GameAdministration>().SingleOrDefault();
+        }
+
+        static ExtendedFootballPlayer Player(Main game)
+        {
+            return (ExtendedFootballPlayer)Harness.Field(Level(game), "_character");
+        }
+
+        /// <summary>
+        /// Runs until the level's menu is open, at most a minute of play.
+        /// </summary>
+        static void PlayUntilMenu(Main game)
+        {
+            for (int i = 0; i < 3600 && !Level(game).InOptions; i++)
+                Harness.Step(game, 1, false);
+            Assert.True(Level(game).InOptions);
+        }
+
+        /// <summary>
+        /// Starts the game and picks the Tutorial in Saison mode from the main menu.
+        /// </summary>
+        Main StartTutorial(out KeyboardPad pad)
+        {
+            Main game = _game = new Main();
+            pad = new KeyboardPad(game);
+            Harness.Start(game);
+            Harness.Step(game);
+            Harness.Press(game, pad, "A");
+            Harness.Press(game, pad, "A");
+            Assert.NotNull(Level(game));
+            return game;
+        }
+
+        static InformationSet Saved()
+        {
+            StorageXbox.LoadData(null, PlayerIndex.One);
+            return StorageXbox.GetInfo();
+        }
+
         [Fact]
         public void StartGivesANewSaveItsDefaultsAndShowsTheMainMenu()
         {
             Harness.NewSaveFolder();
-            using (Main game = Harness.Start(new Main()))
+            using (Main game = Harness.Start(_game = new Main()))
             {
                 Harness.Step(game);
 
@@ -23,6 +81,90 @@ namespace Tests
                 Assert.Equal(new[] { 5, 5, 5, 5 }, info.MediEvilInfo.PowerUpLvl);
                 Assert.Equal(1, info.LevelInfo[0]);
             }
+        }
+
+        [Fact]
+        public void ThePadSteersThePlayerInsideTheMapAndStartPauses()
+        {
+            Harness.NewSaveFolder();
+            KeyboardPad pad;
+            using (Main game = StartTutorial(out pad))
+            {
+                Harness.Step(game, 250);
+                Assert.Equal(GameState.Run, Level(game).State);
+
+                int x = Player(game).X;
+                Harness.Press(game, pad, "Right", 10);
+                Assert.Equal(x + 10 * 6, Player(game).X);
+
+                Harness.Press(game, pad, "Up", 100);
+                Assert.Equal(420, Player(game).Y);
+
+                Harness.Press(game, pad, "A");
+                Assert.True(Player(game).IsJumping);
+
+                Harness.Press(game, pad, "Start", 3);
+                Assert.True(Level(game).InOptions);
+                x = Player(game).X;
+                Harness.Press(game, pad, "Right", 10);
+                Assert.Equal(x, Player(game).X);
+            }
+        }
+
+        [Fact]
+        public void AFinishedSaisonLevelUnlocksTheNextAndIsSaved()
+        {
+            Harness.NewSaveFolder();
+            KeyboardPad pad;
+            using (Main game = StartTutorial(out pad))
+            {
+                PlayUntilMenu(game);
+                Assert.Equal("Kickoff", Level(game).Unlocked);
+
+                // NEXT LEVEL opens Kickoff after the loading screen.
+                GameAdministration tutorial = Level(game);
+                Harness.Press(game, pad, "A");
+                Harness.Step(game, 10);
+                Assert.NotSame(tutorial, Level(game));
+                Assert.Equal("Kickoff", ((SilentEngine.Game_2D.GameMap.GameMapObject)Harness.Field(Level(game), "_gameMap")).MapName);
+            }
+
+            InformationSet saved = Saved();
+            Assert.Equal(1, saved.LevelInfo[1]);
+            Assert.Equal(5, saved.Coins);
+            Assert.True(saved.Yards[0] > 0);
+        }
+
+        [Fact]
+        public void ADefeatOpensTheFailMenuSavesTheScoreOnlyAndRestarts()
+        {
+            Harness.NewSaveFolder();
+            InformationSet info = Saved();
+            info.ActiveTeam = "Steroyd";
+            info.LevelInfo[0] = 1;
+            info.SteroydInfo.Lives = 1;
+            info.SteroydInfo.PowerUpLvl = new[] { 5, 5, 5, 5 };
+            StorageXbox.StoreData(null, info);
+
+            KeyboardPad pad;
+            using (Main game = StartTutorial(out pad))
+            {
+                PlayUntilMenu(game);
+                Assert.True(Player(game).IsDefeated);
+
+                // RESTART is the fail menu's first button; the level starts anew.
+                GameAdministration failed = Level(game);
+                Harness.Press(game, pad, "A");
+                Harness.Step(game, 10);
+                Assert.NotSame(failed, Level(game));
+                Assert.Equal(GameState.Start, Level(game).State);
+                Assert.Null(Harness.Field(game, "_menu"));
+            }
+
+            InformationSet saved = Saved();
+            Assert.Equal(0, saved.LevelInfo[1]);
+            Assert.Equal(0, saved.Coins);
+            Assert.True(saved.Yards[0] > 0);
         }
     }
 }

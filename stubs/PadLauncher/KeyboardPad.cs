@@ -19,6 +19,7 @@ namespace PadLauncher
         [DllImport("SDL2")] static extern IntPtr SDL_JoystickOpen(int deviceIndex);
         [DllImport("SDL2")] static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
         [DllImport("SDL2")] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+        [DllImport("SDL2")] static extern void SDL_JoystickUpdate();
 
         static KeyboardPad()
         {
@@ -39,7 +40,7 @@ namespace PadLauncher
         }
 
         /// <summary>
-        /// Sets the virtual pad from the keyboard: sticks in -32768..32767, up is negative.
+        /// Sets the virtual pad; it reads so at once. Sticks go from -32768 to 32767, up is negative.
         /// </summary>
         public void Set(bool left, bool right, bool up, bool down, bool a, bool b, bool x, bool y, bool start)
         {
@@ -50,6 +51,7 @@ namespace PadLauncher
             SDL_JoystickSetVirtualButton(_joystick, ButtonX, (byte)(x ? 1 : 0));
             SDL_JoystickSetVirtualButton(_joystick, ButtonY, (byte)(y ? 1 : 0));
             SDL_JoystickSetVirtualButton(_joystick, ButtonStart, (byte)(start ? 1 : 0));
+            SDL_JoystickUpdate();
         }
 
         public override void Update(GameTime gameTime)

@@ -1,0 +1,142 @@
+using System.Linq;
+using Football;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using SilentEngine.Game_2D;
+using SilentEngine.Game_2D.Character;
+using SilentEngine.Game_2D.Collision;
+using SilentEngine.Game_2D.GameMap;
+using SilentEngine.Game_2D.Sprites;
+using SilentEngine.Physics;
+using Xunit;
+
+namespace Tests
+{
+    public class EngineTests
+    {
+        static Texture2D Plain(GraphicsDevice device, int width, int height, Color color)
+        {
+            Texture2D texture = new Texture2D(device, width, height);
+            texture.SetData(Enumerable.Repeat(color, width * height).ToArray());
+            return texture;
+        }
+
+        [Fact]
+        public void ObjectsContainPointsInsideTheirPolygonWhereverTheyAreMoved()
+        {
+            using (TestGame game = Harness.Start(new TestGame()))
+            {
+                // A triangle: (10, 10) lies inside, (30, 5) outside beside its slanted edge.
+                ExtendedCollisionObject obj = new ExtendedCollisionObject(Plain(game.GraphicsDevice, 40, 40, Color.Red),
+                    new[] { new Vector2(0, 0), new Vector2(40, 0), new Vector2(0, 40) }, 10);
+                obj.AnimationDatas = new System.Collections.Generic.List<AnimationData>();
+
+                Assert.True(obj.Contains(10, 10));
+                Assert.False(obj.Contains(30, 30));
+
+                obj.X = 100;
+                obj.Y = 50;
+                Assert.True(obj.Contains(new Vector2(110, 60)));
+                Assert.False(obj.Contains(10, 10));
+                Assert.False(obj.Contains(130, 80));
+
+                Assert.False(new Polygon(new Vector2[0]).Contains(0, 0));
+            }
+        }
+
+        [Fact]
+        public void AJumpUnderGravityRisesAndLandsBackOnTheGround()
+        {
+            using (TestGame game = Harness.Start(new TestGame()))
+            {
+                Sprite sprite = new Sprite(Plain(game.GraphicsDevice, 20, 40, Color.Orange));
+                Polygon feet = new Polygon(new[] { new Vector2(-5, -5), new Vector2(5, -5), new Vector2(5, 0), new Vector2(-5, 0) });
+                PlayableCharacter character = new PlayableCharacter(sprite, sprite, feet, new Polygon(feet), 10, 4, 600);
+                GravityDevice gravity = new GravityDevice(game, 1000);
+                character.gravity = gravity;
+                character.Y = 500;
+
+                character.Jump();
+                int highest = 0, frames = 0;
+                while (character.IsJumping && frames < 600)
+                {
+                    gravity.Update(Harness.Frame);
+                    character.Update(Harness.Frame);
+                    highest = System.Math.Max(highest, character.Z);
+                    frames++;
+                }
+
+                // 600 up against 1000 a second squared: about 180 high, back after about 1.2 s.
+                Assert.InRange(highest, 150, 200);
+                Assert.InRange(frames, 60, 90);
+                Assert.Equal(0, character.Z);
+                Assert.Equal(500 - 40, character.Sprite.Y);
+            }
+        }
+
+        [Fact]
+        public void BackgroundLayersMoveAtTheirOwnSpeedAndDrawInThreeGroups()
+        {
+            using (TestGame game = Harness.Start(new TestGame()))
+            {
+                Color[] colors = { Color.Red, Color.Green, Color.Blue };
+                MovingSpriteArray[] layers = new MovingSpriteArray[3];
+                for (int i = 0; i < 3; i++)
+                    layers[i] = new MovingSpriteArray(0.5f * (i + 1), 0.5f * (i + 1), false, new[] { Plain(game.GraphicsDevice, 64, 64, colors[i]) });
+                Background background = new Background(layers);
+                background.MainLayer = 1;
+
+                background.X -= 3;
+                background.X -= 3;
+                background.Y += 4;
+                Assert.Equal(new[] { -3, -6, -9 }, layers.Select(l => l.X));
+                Assert.Equal(new[] { 2, 4, 6 }, layers.Select(l => l.Y));
+                Assert.Equal(64, background.Width);
+
+                SpriteBatch batch = new SpriteBatch(game.GraphicsDevice);
+                System.Action<SpriteBatch>[] groups = { background.DrawBackground, background.DrawMainLayer, background.DrawForeground };
+                for (int i = 0; i < 3; i++)
+                {
+                    RenderTarget2D target = new RenderTarget2D(game.GraphicsDevice, 16, 16);
+                    game.GraphicsDevice.SetRenderTarget(target);
+                    game.GraphicsDevice.Clear(Color.Transparent);
+                    groups[i](batch);
+                    game.GraphicsDevice.SetRenderTarget(null);
+                    Color[] pixel = new Color[1];
+                    target.GetData(0, new Rectangle(10, 10, 1, 1), pixel, 0, 1);
+                    Assert.Equal(colors[i], pixel[0]);
+                }
+            }
+        }
+
+        [Fact]
+        public void ALoadedMapIsSortedFromBackToFront()
+        {
+            using (TestGame game = Harness.Start(new TestGame()))
+            {
+                GameMapObject map = game.Content.Load<GameMapObject>(@"Level\Kickoff");
+                map.Init(game);
+
+                for (int i = 1; i < map.CollisionObjects.Count; i++)
+                {
+                    ExtendedCollisionObject a = map.CollisionObjects[i - 1], b = map.CollisionObjects[i];
+                    Assert.True(a.MaxVerticalCollision < b.MaxVerticalCollision
+                        || a.MaxVerticalCollision == b.MaxVerticalCollision && a.X <= b.X);
+                }
+            }
+        }
+
+        [Fact]
+        public void ACharacterSheetIsCutIntoFramesOfItsOwnWidthAndHeight()
+        {
+            using (TestGame game = Harness.Start(new TestGame()))
+            {
+                CharacterObject character = game.Content.Load<CharacterObject>(@"Character\SteroydData");
+
+                Assert.Equal(96, character.Sprite.Width);
+                Assert.Equal(128, character.Sprite.Height);
+                Assert.Equal(384, character.Sprite.Texture.Width);
+            }
+        }
+    }
+}
