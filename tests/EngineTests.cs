@@ -75,6 +75,31 @@ namespace Tests
         }
 
         [Fact]
+        public void AMenuMovesOncePerPressAndPressesOnAsPressEdge()
+        {
+            using (TestGame game = new TestGame())
+            {
+                PadLauncher.KeyboardPad pad = new PadLauncher.KeyboardPad(game);
+                Harness.Start(game);
+                game.Components.Add(new SilentEngine.Controlls.GamePadDevice(game));
+                InGameMenu menu = new InGameMenu(game, PlayerIndex.One, false);
+                int exits = 0;
+                menu.Exit += () => exits++;
+                menu.ListenControlls();
+
+                // RESUME, RESTART, EXIT: held down for five frames, the selection moves once.
+                Harness.Press(game, pad, "Down", 5);
+                Harness.Press(game, pad, "A", 5);
+                Assert.Equal(0, exits);
+
+                Harness.Press(game, pad, "Down", 5);
+                Harness.Press(game, pad, "A", 5);
+                Assert.Equal(1, exits);
+                menu.DiscardControlls();
+            }
+        }
+
+        [Fact]
         public void BackgroundLayersMoveAtTheirOwnSpeedAndDrawInThreeGroups()
         {
             using (TestGame game = Harness.Start(new TestGame()))
