@@ -108,7 +108,84 @@ namespace Tests
                 x = Player(game).X;
                 Harness.Press(game, pad, "Right", 10);
                 Assert.Equal(x, Player(game).X);
+
+                // RESUME is the pause menu's first button.
+                Harness.Press(game, pad, "A");
+                Assert.False(Level(game).InOptions);
+                Harness.Press(game, pad, "Right", 10);
+                Assert.True(Player(game).X > x);
             }
+        }
+
+        [Fact]
+        public void SurvivalRecyclesTheCourseFasterEachLapAndScoresOnExit()
+        {
+            Harness.NewSaveFolder();
+            KeyboardPad pad;
+            Main game = _game = new Main();
+            using (game)
+            {
+                pad = new KeyboardPad(game);
+                Harness.Start(game);
+                Harness.Step(game);
+                Harness.Press(game, pad, "Down", 1);
+                Harness.Press(game, pad, "Down", 1);
+                Harness.Press(game, pad, "A");
+                Harness.Press(game, pad, "A");
+
+                SilentEngine.Game_2D.GameMap.GameMapObject map =
+                    (SilentEngine.Game_2D.GameMap.GameMapObject)Harness.Field(Level(game), "_gameMap");
+                int objects = map.CollisionObjects.Count;
+                Harness.Step(game, 1300, false);
+
+                Assert.Equal(-4f, map.Speed.X);
+                Assert.Equal(objects, map.CollisionObjects.Count);
+                Assert.Equal(GameState.Run, Level(game).State);
+
+                Harness.Press(game, pad, "Start");
+                Harness.Press(game, pad, "Up");
+                Harness.Press(game, pad, "A");
+                Harness.Step(game);
+                Assert.NotNull(Harness.Field(game, "_menu"));
+            }
+
+            InformationSet saved = Saved();
+            // About a thousand frames of scrolling after the countdown, at 3 and then 4 a frame.
+            Assert.True(saved.Yards[0] > 1000 * 3 * 10);
+            Assert.Equal(0, saved.Coins);
+        }
+
+        [Fact]
+        public void AShopPurchaseIsSavedAndPlayedInTheNextLevel()
+        {
+            Harness.NewSaveFolder();
+            InformationSet info = Saved();
+            info.ActiveTeam = "Steroyd";
+            info.Coins = 7;
+            info.LevelInfo[0] = 1;
+            info.SteroydInfo.Lives = 3;
+            info.SteroydInfo.PowerUpLvl = new[] { 5, 5, 5, 5 };
+            StorageXbox.StoreData(null, info);
+
+            Main game = _game = new Main();
+            using (game)
+            {
+                KeyboardPad pad = new KeyboardPad(game);
+                Harness.Start(game);
+                Harness.Step(game);
+                for (int i = 0; i < 3; i++)
+                    Harness.Press(game, pad, "Down");
+                Harness.Press(game, pad, "A");
+                Harness.Press(game, pad, "A");
+                Harness.Press(game, pad, "B");
+                Harness.Press(game, pad, "A");
+                Harness.Press(game, pad, "A");
+
+                Assert.Equal(4, Player(game).Lives);
+            }
+
+            InformationSet saved = Saved();
+            Assert.Equal((2, 4), (saved.Coins, saved.SteroydInfo.Lives));
         }
 
         [Fact]

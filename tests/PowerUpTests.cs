@@ -3,6 +3,9 @@ using Football;
 using Football.Character;
 using Football.PowerUps;
 using Microsoft.Xna.Framework;
+using SilentEngine.Game_2D.Collision;
+using SilentEngine.Game_2D.GameMap;
+using SilentEngine.Sound;
 using Xunit;
 
 namespace Tests
@@ -14,14 +17,19 @@ namespace Tests
     {
         class TestLevel : BaseGameAdministration
         {
-            public TestLevel(Game game)
-                : base(game, "Tutorial", "Steroyd", new CharacterInformation { Lives = 3, PowerUpLvl = new[] { 5, 5, 5, 5 } })
+            public TestLevel(Game game, string team = "Steroyd")
+                : base(game, "Tutorial", team, new CharacterInformation { Lives = 3, PowerUpLvl = new[] { 5, 5, 5, 5 } })
             {
             }
 
             public ExtendedFootballPlayer Character
             {
                 get { return _character; }
+            }
+
+            public GameMapObject Map
+            {
+                get { return _gameMap; }
             }
 
             public void Collect()
@@ -110,6 +118,60 @@ namespace Tests
                     Assert.Equal(penalty == PowerUp.Eater ? PowerUp.None : reward, Slots(level)[0]);
                 }
                 Assert.Equal(4, seen.Count);
+            }
+        }
+
+        /// <summary>
+        /// Removes and disposes a level, as Main does.
+        /// </summary>
+        static void Close(TestGame game, TestLevel level)
+        {
+            game.Components.Remove(level);
+            level.Dispose();
+        }
+
+        static TestLevel Special(TestGame game, string team)
+        {
+            TestLevel level = new TestLevel(game, team);
+            game.Components.Add(level);
+            Slots(level)[0] = PowerUp.Special;
+            level.UsePowerUpSlot(0);
+            return level;
+        }
+
+        [Fact]
+        public void EachTeamsSpecialDoesItsOwnThing()
+        {
+            using (TestGame game = Harness.Start(new TestGame()))
+            {
+                TestLevel steroyd = Special(game, "Steroyd");
+                Harness.Step(game, 130, false);
+                Assert.Equal(2, steroyd.Map.Bullets.Count);
+                Assert.Equal("moverX", steroyd.Map.Bullets[0].Type);
+                Close(game, steroyd);
+
+                TestLevel panthers = Special(game, "OldPanthers");
+                Assert.Equal(-0.5f, FXPlayer.Pitch);
+                Assert.Equal(1, ScrollOfNextFrame(game, panthers));
+                Harness.Step(game, 300, false);
+                Assert.Equal(0f, FXPlayer.Pitch);
+                Close(game, panthers);
+
+                TestLevel boners = Special(game, "Boners");
+                Assert.Equal((4, PowerUp.Shield), (boners.Character.Lives, boners.Character.ActivePowerUp));
+                Assert.Equal(0, boners.Character.Crash("crash", 1.5f, 1.25f));
+                Assert.Equal(4, boners.Character.Lives);
+                Close(game, boners);
+
+                // MediEvil runs straight into the obstacle and breaks it without losing a life.
+                TestLevel mediEvil = Special(game, "MediEvil");
+                ExtendedCollisionObject obstacle = mediEvil.Map.CollisionObjects.Find(o => o.Type == "obstacle");
+                obstacle.X = 600;
+                mediEvil.Character.X = obstacle.X + 32;
+                mediEvil.Character.Y = obstacle.MaxVerticalCollision - 5;
+                Harness.Step(game);
+                Assert.Equal(3, mediEvil.Character.Lives);
+                Assert.True(obstacle.Crashed);
             }
         }
 
