@@ -152,6 +152,46 @@ namespace Tests
         }
 
         [Fact]
+        public void MapObjectsMoveAndSpawnExtrasByTheirType()
+        {
+            using (TestGame game = Harness.Start(new TestGame()))
+            {
+                GameMapObject map = game.Content.Load<GameMapObject>(@"Level\Kickoff");
+                map.Init(game);
+                ExtendedCollisionObject moverX = map.CollisionObjects.Find(o => o.Type == "moverX");
+                ExtendedCollisionObject moverY = map.CollisionObjects.Find(o => o.Type == "moverY");
+                ExtendedCollisionObject adder = map.CollisionObjects.Find(o => o.Type == "adder");
+                ExtendedCollisionObject field = map.CollisionObjects.Find(o => o.Type == "adderField");
+                int objects = map.CollisionObjects.Count;
+                moverX.X = 600;
+                moverY.X = 700;
+                adder.X = 800;
+                field.X = 1000;
+
+                int lowest = int.MaxValue, highest = int.MinValue;
+                for (int i = 0; i < 300; i++)
+                {
+                    map.Update(Harness.Frame, game.GraphicsDevice.Viewport, 0, false);
+                    lowest = System.Math.Min(lowest, moverY.Y);
+                    highest = System.Math.Max(highest, moverY.Y);
+                }
+
+                // A spawn re-sorts the list mid-update, so an object can move twice in that frame.
+                Assert.InRange(moverX.X, 600 - 2 * 305, 600 - 2 * 300);
+                Assert.Equal((440, 600), (lowest, highest));
+                // Five seconds of idle and spawn: the adder spawns its three, the field one ring of eight.
+                Assert.Equal(objects + 3 + 8, map.CollisionObjects.Count);
+                Assert.Equal(11, map.CollisionObjects.Count(o => o.Type == "obstacleExtra"));
+                Assert.Contains(map.CollisionObjects, o => o.Type == "obstacleExtra" && o.X == 800 - 3 * 70);
+
+                // Stuck objects stand still.
+                int x = moverX.X;
+                map.Update(Harness.Frame, game.GraphicsDevice.Viewport, 0, true);
+                Assert.Equal(x, moverX.X);
+            }
+        }
+
+        [Fact]
         public void ACharacterSheetIsCutIntoFramesOfItsOwnWidthAndHeight()
         {
             using (TestGame game = Harness.Start(new TestGame()))

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Football;
 using Football.Character;
 using Microsoft.Xna.Framework;
@@ -96,6 +97,12 @@ namespace Tests
                 int x = Player(game).X;
                 Harness.Press(game, pad, "Right", 10);
                 Assert.Equal(x + 10 * 6, Player(game).X);
+
+                // Losing the window's focus pauses the level; getting it back runs it again.
+                typeof(Game).GetMethod("OnDeactivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, new object[] { game, EventArgs.Empty });
+                Assert.Equal(GameState.Pause, Level(game).State);
+                typeof(Game).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, new object[] { game, EventArgs.Empty });
+                Assert.Equal(GameState.Run, Level(game).State);
 
                 Harness.Press(game, pad, "Up", 100);
                 Assert.Equal(420, Player(game).Y);

@@ -17,8 +17,8 @@ namespace Tests
     {
         class TestLevel : BaseGameAdministration
         {
-            public TestLevel(Game game, string team = "Steroyd")
-                : base(game, "Tutorial", team, new CharacterInformation { Lives = 3, PowerUpLvl = new[] { 5, 5, 5, 5 } })
+            public TestLevel(Game game, string team = "Steroyd", string map = "Tutorial")
+                : base(game, map, team, new CharacterInformation { Lives = 3, PowerUpLvl = new[] { 5, 5, 5, 5 } })
             {
             }
 
@@ -172,6 +172,58 @@ namespace Tests
                 Harness.Step(game);
                 Assert.Equal(3, mediEvil.Character.Lives);
                 Assert.True(obstacle.Crashed);
+            }
+        }
+
+        /// <summary>
+        /// Brings a map object on screen and stands the player's feet in its footprint.
+        /// </summary>
+        static ExtendedCollisionObject StandIn(TestLevel level, string type, int offsetX)
+        {
+            ExtendedCollisionObject obj = level.Map.CollisionObjects.Find(o => o.Type == type);
+            obj.X = 600;
+            level.Character.X = obj.MinHorizontalCollision + offsetX;
+            level.Character.Y = obj.MaxVerticalCollision - 2;
+            return obj;
+        }
+
+        static string Animation(ExtendedFootballPlayer character)
+        {
+            return character.AnimationData[(int)Harness.Field(character, "_CurrentAnimation")].Name;
+        }
+
+        [Fact]
+        public void ObstaclesCostALifeWithBlinkingFireBurnsAndSolidObjectsPushBack()
+        {
+            using (TestGame game = Harness.Start(new TestGame()))
+            {
+                TestLevel level = new TestLevel(game, "Steroyd", "Kickoff");
+                game.Components.Add(level);
+
+                StandIn(level, "obstacle", 20);
+                Harness.Step(game, 10, false);
+                Assert.Equal((2, "crash"), (level.Character.Lives, Animation(level.Character)));
+                Assert.True(level.Character.ColorFilter.A < 255);
+
+                // Still blinking: the fire costs nothing yet; afterwards it burns.
+                StandIn(level, "burn", 20);
+                Harness.Step(game);
+                Assert.Equal(2, level.Character.Lives);
+                Harness.Step(game, 100, false);
+                StandIn(level, "burn", 20);
+                Harness.Step(game);
+                Assert.Equal((1, "burn"), (level.Character.Lives, Animation(level.Character)));
+                Harness.Step(game, 100, false);
+
+                // Backing into the wall, its left edge inside, the player is pushed out past the
+                // wall's right side and does not crash.
+                ExtendedCollisionObject wall = StandIn(level, "solid", 30 + 5);
+                int x = level.Character.X;
+                Harness.Step(game);
+                Assert.True(level.Character.X > x);
+                Harness.Step(game);
+                Assert.True(level.Character.MinHorizontalCollision > wall.MaxHorizontalCollision);
+                Assert.Equal(1, level.Character.Lives);
             }
         }
 
