@@ -163,6 +163,38 @@ namespace Tests
         }
 
         [Fact]
+        public void WrongTurnScrollsTheOtherWayAndItsFinishPaysCoins()
+        {
+            Harness.NewSaveFolder();
+            InformationSet info = Saved();
+            info.ActiveTeam = "Steroyd";
+            info.LevelInfo[0] = info.LevelInfo[1] = info.LevelInfo[2] = 1;
+            info.SteroydInfo.Lives = 3;
+            info.SteroydInfo.PowerUpLvl = new[] { 5, 5, 5, 5 };
+            StorageXbox.StoreData(null, info);
+
+            Main game = _game = new Main();
+            using (game)
+            {
+                KeyboardPad pad = new KeyboardPad(game);
+                Harness.Start(game);
+                Harness.Step(game);
+                Harness.Press(game, pad, "A");
+                Harness.Press(game, pad, "Down");
+                Harness.Press(game, pad, "Down");
+                Harness.Press(game, pad, "A");
+
+                PlayUntilMenu(game);
+                Assert.Equal(GameState.Options, Level(game).State);
+                Assert.True(Level(game).AbsoluteX < 0);
+                Assert.True(Level(game).TouchDownCoins);
+                Assert.Null(Level(game).Unlocked);
+            }
+
+            Assert.Equal(15, Saved().Coins);
+        }
+
+        [Fact]
         public void AShopPurchaseIsSavedAndPlayedInTheNextLevel()
         {
             Harness.NewSaveFolder();
