@@ -66,6 +66,20 @@ namespace Tests
             return StorageXbox.GetInfo();
         }
 
+        /// <summary>
+        /// A set in a new save folder: Steroyd with the given lives, the first level unlocked.
+        /// </summary>
+        static InformationSet NewSave(int lives)
+        {
+            Harness.NewSaveFolder();
+            InformationSet info = Saved();
+            info.ActiveTeam = "Steroyd";
+            info.LevelInfo[0] = 1;
+            info.SteroydInfo.Lives = lives;
+            info.SteroydInfo.PowerUpLvl = new[] { 5, 5, 5, 5 };
+            return info;
+        }
+
         [Fact]
         public void StartGivesANewSaveItsDefaultsAndShowsTheMainMenu()
         {
@@ -165,12 +179,8 @@ namespace Tests
         [Fact]
         public void WrongTurnScrollsTheOtherWayAndItsFinishPaysCoins()
         {
-            Harness.NewSaveFolder();
-            InformationSet info = Saved();
-            info.ActiveTeam = "Steroyd";
-            info.LevelInfo[0] = info.LevelInfo[1] = info.LevelInfo[2] = 1;
-            info.SteroydInfo.Lives = 3;
-            info.SteroydInfo.PowerUpLvl = new[] { 5, 5, 5, 5 };
+            InformationSet info = NewSave(3);
+            info.LevelInfo[1] = info.LevelInfo[2] = 1;
             StorageXbox.StoreData(null, info);
 
             Main game = _game = new Main();
@@ -197,13 +207,8 @@ namespace Tests
         [Fact]
         public void AShopPurchaseIsSavedAndPlayedInTheNextLevel()
         {
-            Harness.NewSaveFolder();
-            InformationSet info = Saved();
-            info.ActiveTeam = "Steroyd";
+            InformationSet info = NewSave(3);
             info.Coins = 7;
-            info.LevelInfo[0] = 1;
-            info.SteroydInfo.Lives = 3;
-            info.SteroydInfo.PowerUpLvl = new[] { 5, 5, 5, 5 };
             StorageXbox.StoreData(null, info);
 
             Main game = _game = new Main();
@@ -254,13 +259,7 @@ namespace Tests
         [Fact]
         public void ADefeatOpensTheFailMenuSavesTheScoreOnlyAndRestarts()
         {
-            Harness.NewSaveFolder();
-            InformationSet info = Saved();
-            info.ActiveTeam = "Steroyd";
-            info.LevelInfo[0] = 1;
-            info.SteroydInfo.Lives = 1;
-            info.SteroydInfo.PowerUpLvl = new[] { 5, 5, 5, 5 };
-            StorageXbox.StoreData(null, info);
+            StorageXbox.StoreData(null, NewSave(1));
 
             KeyboardPad pad;
             using (Main game = StartTutorial(out pad))
