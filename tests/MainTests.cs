@@ -46,14 +46,23 @@ namespace Tests
         }
 
         /// <summary>
-        /// Starts the game and picks the Tutorial in Saison mode from the main menu.
+        /// Starts the game with the pad stand-in, up to its main menu.
         /// </summary>
-        Main StartTutorial(out KeyboardPad pad)
+        Main StartGame(out KeyboardPad pad)
         {
             Main game = _game = new Main();
             pad = new KeyboardPad(game);
             Harness.Start(game);
             Harness.Step(game);
+            return game;
+        }
+
+        /// <summary>
+        /// Starts the game and picks the Tutorial in Saison mode from the main menu.
+        /// </summary>
+        Main StartTutorial(out KeyboardPad pad)
+        {
+            Main game = StartGame(out pad);
             Harness.Press(game, pad, "A");
             Harness.Press(game, pad, "A");
             Assert.NotNull(Level(game));
@@ -143,12 +152,8 @@ namespace Tests
         {
             Harness.NewSaveFolder();
             KeyboardPad pad;
-            Main game = _game = new Main();
-            using (game)
+            using (Main game = StartGame(out pad))
             {
-                pad = new KeyboardPad(game);
-                Harness.Start(game);
-                Harness.Step(game);
                 Harness.Press(game, pad, "Down", 1);
                 Harness.Press(game, pad, "Down", 1);
                 Harness.Press(game, pad, "A");
@@ -183,12 +188,9 @@ namespace Tests
             info.LevelInfo[1] = info.LevelInfo[2] = 1;
             StorageXbox.StoreData(null, info);
 
-            Main game = _game = new Main();
-            using (game)
+            KeyboardPad pad;
+            using (Main game = StartGame(out pad))
             {
-                KeyboardPad pad = new KeyboardPad(game);
-                Harness.Start(game);
-                Harness.Step(game);
                 Harness.Press(game, pad, "A");
                 Harness.Press(game, pad, "Down");
                 Harness.Press(game, pad, "Down");
@@ -211,12 +213,9 @@ namespace Tests
             info.Coins = 7;
             StorageXbox.StoreData(null, info);
 
-            Main game = _game = new Main();
-            using (game)
+            KeyboardPad pad;
+            using (Main game = StartGame(out pad))
             {
-                KeyboardPad pad = new KeyboardPad(game);
-                Harness.Start(game);
-                Harness.Step(game);
                 for (int i = 0; i < 3; i++)
                     Harness.Press(game, pad, "Down");
                 Harness.Press(game, pad, "A");
