@@ -7,6 +7,7 @@ using SilentEngine.Game_2D.Character;
 using SilentEngine.Game_2D.Collision;
 using SilentEngine.Game_2D.GameMap;
 using SilentEngine.Game_2D.Sprites;
+using SilentEngine.Menu;
 using SilentEngine.Physics;
 using Xunit;
 
@@ -201,6 +202,191 @@ namespace Tests
                 Assert.Equal(96, character.Sprite.Width);
                 Assert.Equal(128, character.Sprite.Height);
                 Assert.Equal(384, character.Sprite.Texture.Width);
+            }
+        }
+
+        [Fact]
+        public void SpritesScaleFromTheirTileAndFadeOnFromTheirAlpha()
+        {
+            // A sheet 256 wide cut into tiles 64 wide: scale 1 is one tile.
+            Sprite sprite = new Sprite(null, 256, 64);
+            sprite.TileWidth = 64;
+            sprite.ScaleX = 0.5f;
+            Assert.Equal(32, sprite.Width);
+            sprite.ScaleX = 1;
+            Assert.Equal(64, sprite.Width);
+
+            sprite.Alpha = 0.5f;
+            sprite.Alpha -= 0.25f;
+            Assert.InRange(sprite.ColorFilter.A, 60, 66);
+        }
+
+        [Fact]
+        public void SpriteArraysLayOutCopyScaleAndFadeTheirOwnSprites()
+        {
+            SpriteArray array = new SpriteArray(new[] { new Sprite(null, 10, 20), new Sprite(null, 20, 20) });
+            array.X = 100;
+            array.Invert();
+            Assert.Equal((100, 20), (array[0].X, array[0].Width));
+            Assert.Equal(120, array[1].X);
+
+            array.Distance = 5;
+            SpriteArray copy = new SpriteArray(array);
+            Assert.Equal((array.Width, array.Height, 5), (copy.Width, copy.Height, copy.Distance));
+            Assert.Equal(25, copy[1].X);
+
+            // Halving twice in a row keeps half, the distances unscaled.
+            copy.Width = 25;
+            copy.Width = 25;
+            Assert.Equal((25, 10, 5), (copy.Width, copy[0].Width, copy[1].Width));
+            copy.Height = 10;
+            copy.Height = 10;
+            Assert.Equal(10, copy.Height);
+
+            copy.Alpha = 0.5f;
+            Assert.InRange(copy.Alpha, 0.49f, 0.51f);
+
+            SpriteArray clone = (SpriteArray)array.Clone();
+            clone.X = 0;
+            clone.ScaleX = 0.5f;
+            Assert.Equal((100, 20), (array[0].X, array[0].Width));
+            Assert.Equal((0, 10), (clone[0].X, clone[0].Width));
+        }
+
+        [Fact]
+        public void CollisionControlFindsOverlapsWithNoCornerInside()
+        {
+            CollisionControl control = new CollisionControl();
+            Sprite small = new Sprite(null, 5, 5) { X = 10, Y = 10 };
+            Sprite large = new Sprite(null, 50, 50);
+            Sprite across = new Sprite(null, 100, 10) { X = -20, Y = 20 };
+            Sprite upright = new Sprite(null, 10, 100) { X = 20, Y = -20 };
+            Sprite apart = new Sprite(null, 5, 5) { X = 80, Y = 80 };
+
+            Assert.True(control.Collision(small, large));
+            Assert.True(control.Collision(across, upright));
+            Assert.False(control.Collision(small, apart));
+            Assert.True(control.CollisionRectangle(small, new Rectangle(0, 0, 50, 50)));
+            Assert.True(control.CollisionRectangle(across, new Rectangle(20, -20, 10, 100)));
+            Assert.False(control.CollisionRectangle(small, new Rectangle(80, 80, 5, 5)));
+        }
+
+        [Fact]
+        public void CharactersStepWhileLiftedAndFinishEachAnimationOnce()
+        {
+            Polygon feet = new Polygon(new[] { new Vector2(0, 0), new Vector2(10, 0), new Vector2(10, 5), new Vector2(0, 5) });
+            CollisionObjectWithShadow box = new CollisionObjectWithShadow(new Sprite(null, 32, 32), new Sprite(null, 32, 8), feet, 10);
+            box.Y = 100;
+            box.Z = 20;
+            box.Y += 5;
+            Assert.Equal((105, 85), (box.Y, box.Sprite.Y));
+
+            AnimatedCharacter character = new AnimatedCharacter(new Sprite(null, 32, 32), new Sprite(null, 32, 8), feet, new Polygon(feet), 10, 4, 600,
+                new[] { new AnimationData("run", 0, 0, 1, 10), new AnimationData("jump", 1, 0, 1, 10) });
+            int finished = 0;
+            character.AnimationFinished += () => finished++;
+            character.Update(Harness.Frame);
+            character.SetAnimation("jump");
+            for (int i = 0; i < 60 && finished == 0; i++)
+                character.Update(Harness.Frame);
+            Assert.Equal(1, finished);
+        }
+
+        [Fact]
+        public void AReusedMapObjectGetsBackItsTypeAndItsLoop()
+        {
+            using (TestGame game = Harness.Start(new TestGame()))
+            {
+                ExtendedCollisionObject mover = new ExtendedCollisionObject(Plain(game.GraphicsDevice, 64, 32, Color.Red),
+                    new[] { new Vector2(0, 0), new Vector2(32, 0), new Vector2(32, 32) }, 10);
+                mover.Type = "moverX";
+                mover.Attribute = new float[] { -2 };
+                mover.AnimationDatas = new System.Collections.Generic.List<AnimationData> { new AnimationData("spin", 0, 0, 1, 10), new AnimationData("destroyed", 0, 1, 1, 0) };
+                mover.AnimationDuration = new System.Collections.Generic.List<float> { 0, 0 };
+                mover.AnimationSoundName.AddRange(new[] { "none", "none" });
+                mover.ExtraActivator = "spin";
+                int extras = 0;
+                mover.ExtraActivated += (reference, position) => extras++;
+                mover.Initialize(game);
+
+                for (int i = 0; i < 30; i++)
+                    mover.Update(Harness.Frame, 0);
+                Assert.True(extras > 0);
+                mover.PlayCrash();
+                Assert.Equal("destroyed", mover.Type);
+
+                mover.ReInitialize(500);
+                int x = mover.X, before = extras;
+                for (int i = 0; i < 30; i++)
+                    mover.Update(Harness.Frame, 0);
+                Assert.Equal(x - 60, mover.X);
+                Assert.True(extras > before);
+            }
+        }
+
+        class Menu : MenuBase
+        {
+            public Menu(SpriteFont font, params string[] pages) : base(PlayerIndex.One)
+            {
+                DiscardControlls();
+                foreach (string page in pages)
+                {
+                    AddMenuPage(new MenuPage(page));
+                    _pages[_pages.Count - 1].AddButton(new StringButton(page, Vector2.Zero, font, page));
+                }
+            }
+
+            public string Page
+            {
+                get { return _pages[_activePage].Name; }
+            }
+
+            public override void UpdateControlls(Microsoft.Xna.Framework.Input.GamePadState padState)
+            {
+            }
+        }
+
+        [Fact]
+        public void MenusKeepTheirPagesAndButtonsInStepWhenSomeGo()
+        {
+            using (TestGame game = Harness.Start(new TestGame()))
+            {
+                SpriteBatch batch = new SpriteBatch(game.GraphicsDevice);
+                SpriteFont font = game.Content.Load<SpriteFont>(@"Font\CrystalFont");
+
+                // Shown B after C; C goes, then A: B stays shown, with nothing left behind it.
+                Menu menu = new Menu(font, "A", "B", "C");
+                menu.SwitchPage("C", null);
+                menu.SwitchPage("B", null);
+                menu.RemoveMenuPage("C");
+                menu.Draw(Harness.Frame, batch);
+                menu.RemoveMenuPage("A");
+                Assert.Equal("B", menu.Page);
+                menu.Draw(Harness.Frame, batch);
+
+                // A second button of the same name is refused whole.
+                menu.AddMenuPage(new MenuPage("D"));
+                menu.LinkMenuPage("D", "B", new StringButton("Back", Vector2.Zero, font, "BACK"));
+                menu.LinkMenuPage("B", "D", new StringButton("Go", Vector2.Zero, font, "GO"));
+                StringButton again = new StringButton("Go", Vector2.Zero, font, "AGAIN");
+                Assert.Throws<System.ArgumentException>(() => menu.LinkMenuPage("B", "D", again));
+                again.State = EButtonState.Pressed;
+                Assert.Equal("B", menu.Page);
+
+                // A page without a cursor; the selection stays on its button or the new last one.
+                MenuPage page = new MenuPage("E");
+                foreach (string name in new[] { "X", "Y", "Z" })
+                    page.AddButton(new AnchoredStringButton(name, new Vector2(0, name[0] * 10), font, name, Vector2.Zero));
+                page.Down();
+                page.Down();
+                page.RemoveButton("X");
+                Assert.Equal("Z", page.NameOfButton());
+                page.RemoveButton("Z");
+                Assert.Equal("Y", page.NameOfButton());
+                page.DrawButtons(batch);
+
+                // A repeating bar may start full.
+                Assert.Equal("5", new SpriteSwitch("S", Vector2.Zero, font, "S", Vector2.Zero, null, null, 5, 5, true).ActiveState());
             }
         }
     }

@@ -94,5 +94,50 @@ namespace Tests
                 Assert.Equal(Harness.Frame.ElapsedGameTime + Harness.Frame.ElapsedGameTime, watch.Elapsed);
             }
         }
+
+        static string Next(SongAdministration songs)
+        {
+            MediaPlayer.Stop();
+            songs.Update(Harness.Frame);
+            return MediaPlayer.Queue.ActiveSong.Name;
+        }
+
+        [Fact]
+        public void SongsPlayOnWhenTheListChangesUnderThem()
+        {
+            using (TestGame game = Harness.Start(new TestGame()))
+            {
+                // In order through a playlist of both; all go, and one comes back.
+                SongAdministration songs = new SongAdministration(game);
+                songs.SetRandom(false);
+                songs.Add("Example", 1, 2);
+                songs.SetSongCollection("Example");
+                Assert.Equal("Example1", Next(songs));
+                songs.RemoveAll();
+                songs.Add("Example", 2, 2);
+                Assert.Equal("Example2", Next(songs));
+
+                // The first song goes while the second plays.
+                songs.RemoveAll();
+                songs.Add("Example", 1, 2);
+                songs.SetSongCollection("Example");
+                Next(songs);
+                Assert.Equal("Example2", Next(songs));
+                songs.Remove("Example1");
+                songs.Update(Harness.Frame);
+                Assert.Equal("Example2", Next(songs));
+
+                // At random from a playlist of one, which no repeat rule can hold back.
+                songs.Add("Example", 1, 1);
+                songs.SetRandom(true);
+                songs.IgnoreRepeat = 1;
+                songs.SetSongCollection("Example1");
+                Assert.Equal("Example1", Next(songs));
+                System.Threading.Thread next = new System.Threading.Thread(() => Next(songs)) { IsBackground = true };
+                next.Start();
+                Assert.True(next.Join(10000));
+                MediaPlayer.Stop();
+            }
+        }
     }
 }

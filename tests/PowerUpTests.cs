@@ -118,6 +118,16 @@ namespace Tests
                     Assert.Equal(penalty == PowerUp.Eater ? PowerUp.None : reward, Slots(level)[0]);
                 }
                 Assert.Equal(4, seen.Count);
+
+                // A speed-up that meets the slow-down, capped at 2 on this map, cancels it.
+                Harness.Step(game, 300, false);
+                Slots(level)[1] = PowerUp.SpeedDown;
+                level.UsePowerUpSlot(1);
+                Assert.Equal(1, ScrollOfNextFrame(game, level));
+                for (int i = 0; i < 60 && (i == 0 || Hud(level).ActivePowerDown != PowerUp.SpeedUp); i++)
+                    Draw(game, level, 0f);
+                Assert.Equal(PowerUp.SpeedUp, Hud(level).ActivePowerDown);
+                Assert.Equal(3, ScrollOfNextFrame(game, level));
             }
         }
 

@@ -464,9 +464,10 @@ namespace Football
 
             if (power == PowerUp.SpeedUp)
             {
-                // A bad-luck speed-up that lands while a speed-down (4) is active cancels both and
-                // keeps the timer at one second so the end-of-effect reset runs soon.
-                if (_speedUp == 4)
+                // A bad-luck speed-up that lands while a speed-down is active (4, or less where it
+                // is capped below the map's speed) cancels both and keeps the timer at one second so
+                // the end-of-effect reset runs soon.
+                if (_speedUp > 0)
                 {
                     _speedUp = 0;
                     _powerUpActiveTime = 1;

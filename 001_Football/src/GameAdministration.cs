@@ -207,8 +207,8 @@ namespace Football
                     int bonus2;
                     // The distance score is always positive: ten times the absolute value of
                     // (AbsoluteX + character X). For example, AbsoluteX = -500 and X = 200 give
-                    // 3000. Note that the sign test looks only at AbsoluteX.
-                    if (this.AbsoluteX < 0)
+                    // 3000.
+                    if (this.AbsoluteX + this._character.X < 0)
                     {
                         bonus2 = -(this.AbsoluteX + this._character.X) * 10;
                     }
@@ -269,7 +269,10 @@ namespace Football
                     }
                     else
                     {
+                        // Stepping back makes sure the object that moved into this slot is
+                        // checked too.
                         _gameMap.CollisionObjects.RemoveAt(i);
+                        i--;
                     }
                 }
             }
@@ -321,7 +324,10 @@ namespace Football
                     }
                     else
                     {
+                        // Stepping back makes sure the object that moved into this slot is
+                        // checked too.
                         _gameMap.CollisionObjects.RemoveAt(i);
+                        i--;
                     }
                 }
             }
@@ -392,7 +398,7 @@ namespace Football
 
                 // A failed run also reports its distance score before the fail page is shown. This
                 // is the only place a defeat reports a score.
-                if (this.AbsoluteX < 0)
+                if (this.AbsoluteX + this._character.X < 0)
                 {
                     this.FinishedGame(-(this.AbsoluteX + this._character.X) * 10);
                 }

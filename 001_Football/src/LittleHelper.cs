@@ -151,13 +151,13 @@ namespace Football
                 this._helper.Y = (int)(720 - 720 * (this._elapsed / this._scrollIn));
                 this._speechBubble.Y = (int)(720 - 720 * (this._elapsed / this._scrollIn));
 
-                // The slide-out stops at 0.25 seconds and not at 0, so the sprites jump from about
-                // Y = 447 straight to 720. Clearing _label marks the helper as closed.
-                if (this._elapsed < 0.25f)
+                // The slide-out ends at 0 with the sprites at Y = 720. Clearing _label marks the
+                // helper as closed.
+                if (this._elapsed < 0)
                 {
                     this._helper.Y = 720;
                     this._speechBubble.Y = 720;
-                    this._elapsed = 0.25f;
+                    this._elapsed = 0;
                     this._out = false;
                     this._label = null;
                 }
@@ -181,6 +181,8 @@ namespace Football
             if (this._label == null && this.OnClose != null)
             {
                 this.Game.Components.Remove(this);
+                // A closed helper is never shown again, so its sprite batch is released.
+                this._spriteBatch.Dispose();
                 this.OnClose(this, null);
             }
 

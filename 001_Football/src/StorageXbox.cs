@@ -204,18 +204,21 @@ namespace Football
         }
 
         /// <summary>
-        /// Does nothing until the load callback has set a device; the write runs asynchronously and
-        /// overwrites the whole file.
+        /// Does nothing until the load callbacks have set a device and filled the set; the write runs
+        /// asynchronously and overwrites the whole file.
         /// </summary>
         public static void StoreData(Game game, InformationSet info)
         {
-            if (storageDevice != null && Saving)
+            if (storageDevice != null && Saving && info.ActiveTeam != null)
             {
-                if (storageDevice != null)
+                // A removed device clears storageDevice from another thread, so the save keeps
+                // its own reference.
+                StorageDevice device = storageDevice;
+                if (device != null)
                 {
                     ac = openResult =>
                     {
-                        using (StorageContainer container = storageDevice.EndOpenContainer(openResult))
+                        using (StorageContainer container = device.EndOpenContainer(openResult))
                         {
                             // CreateFile replaces any existing save, so every field is written
                             // each time in load order.
@@ -279,7 +282,7 @@ namespace Football
                     };
                     // Looks up the gamertag again; this needs the same player still signed in at
                     // save time.
-                    storageDevice.BeginOpenContainer("Footboholics" + SignedInGamer.SignedInGamers[_player].Gamertag, ac, null);
+                    device.BeginOpenContainer("Footboholics" + SignedInGamer.SignedInGamers[_player].Gamertag, ac, null);
                 }
             }
         }

@@ -273,8 +273,9 @@ namespace Football.Character
                 else
                 {
                     this.SetAnimation(this.JumpSequenz);
-                    // Subscribes on every airborne frame, so BackOnGround may be registered
-                    // several times; each call removes one registration.
+                    // Requested on every airborne frame; removing it first keeps BackOnGround
+                    // registered once.
+                    this.JumpEnd -= BackOnGround;
                     this.JumpEnd += BackOnGround;
                 }
             }

@@ -217,13 +217,26 @@ namespace SilentEngine.Menu
 
             if (index != -1)
             {
-                // Removing a page shifts the indices after it, but _lastPage and a larger
-                // _activePage are left unchanged.
+                // Removing a page shifts the indices after it, so _activePage and _lastPage move
+                // with their pages; a removed last page is replaced by the active one.
                 _pages.RemoveAt(index);
 
                 if (_activePage == index)
                 {
                     _activePage = 0;
+                }
+                else if (_activePage > index)
+                {
+                    _activePage--;
+                }
+
+                if (_lastPage == index)
+                {
+                    _lastPage = _activePage;
+                }
+                else if (_lastPage > index)
+                {
+                    _lastPage--;
                 }
             }
         }
@@ -283,13 +296,13 @@ namespace SilentEngine.Menu
             int index1 = SearchMenuPageByName(name1);
             int index2 = SearchMenuPageByName(name2);
 
-            // Both page names have to exist. Reusing a button name throws in _links.Add after the
-            // button has already been added and subscribed.
+            // Both page names have to exist. Reusing a button name throws in _links.Add before the
+            // button is added and subscribed.
             if (index1 != -1 && index2 != -1)
             {
+                _links.Add(button.Name, name2);
                 _pages[index1].AddButton(button);
                 button.Pressed += SwitchPage;
-                _links.Add(button.Name, name2);
             }
         }
 

@@ -106,9 +106,11 @@ namespace SilentEngine.Menu
             {
                 if (_buttons[i].Name == name)
                 {
-                    // Only the first button with the given name is removed, and _current is left
-                    // unchanged, so it can point past the end of the list.
+                    // Only the first button with the given name is removed. _current stays on its
+                    // button, or on the new last one when it was the removed last button.
                     _buttons.RemoveAt(i);
+                    if (_current > i || _current == _buttons.Count && _current > 0)
+                        _current--;
                     return;
 
                 }
@@ -169,8 +171,9 @@ namespace SilentEngine.Menu
             {
                 button.Draw(spriteBatch);
             }
-            // The cursor is drawn without a null check, so a page without a cursor throws here.
-            _cursor.Draw(spriteBatch);
+            // A page built without a cursor draws none.
+            if (_cursor != null)
+                _cursor.Draw(spriteBatch);
         }
 
         public virtual void DrawStrings(SpriteBatch spriteBatch,SpriteFont font,Color color)
@@ -368,7 +371,7 @@ namespace SilentEngine.Menu
             }
             _current = 0;
             ActivateButton();
-            if (_buttons[_current] is IAnchored)
+            if (_cursor != null && _buttons[_current] is IAnchored)
             {
                 // The same cursor move is already done inside ActivateButton, so this line has no
                 // further effect.
@@ -409,7 +412,7 @@ namespace SilentEngine.Menu
             {
                 _buttons[_current].State = EButtonState.Active;
             }
-            if (_buttons[_current] is IAnchored)
+            if (_cursor != null && _buttons[_current] is IAnchored)
             {
                 _cursor.Position = ((IAnchored)_buttons[_current]).CursorAnchor;
             }
@@ -469,7 +472,7 @@ namespace SilentEngine.Menu
             {
                 if (button.State == EButtonState.Active)
                 {
-                    if (button is IAnchored)
+                    if (_cursor != null && button is IAnchored)
                     {
                         _cursor.Position = ((IAnchored)button).CursorAnchor;
                     }

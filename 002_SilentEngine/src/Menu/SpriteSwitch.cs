@@ -63,8 +63,9 @@ namespace SilentEngine.Menu
             _switchIcon = switchIcon;
             _repeat = repeatingBar;
             
-            // An out-of-range starting value falls back to 0; negative values are not caught.
-            if (active < scale)
+            // An out-of-range starting value falls back to 0; the top is scale - 1, or scale
+            // (every slot filled) for a repeating bar. Negative values are not caught.
+            if (active < scale || repeatingBar && active == scale)
             {
                 _active = active;
             }
@@ -189,8 +190,7 @@ namespace SilentEngine.Menu
 
         public void Next()
         {
-            // Next counts up until the top, then counts down one step per call; after one step
-            // down it counts up again, so it moves back and forth at the top.
+            // Next counts up until the top, then starts again from the lowest state.
             if (!_repeat && _active < (_scale - 1))
             {
                 _active++;
@@ -214,7 +214,7 @@ namespace SilentEngine.Menu
             }
             else if(_active > 0)
             {
-                _active--;
+                _active = 0;
                 if (StateChangedEvent != null)
                 {
                     StateChangedEvent(Name, _active.ToString());

@@ -24,8 +24,8 @@ namespace SilentEngine.Sound
         float elapsed;                  // Counts elapsed time for fading out
 
         /// <summary>
-        /// When IgnoreRepeat is not smaller than the number of loaded songs, the repeat check is
-        /// skipped completely.
+        /// When IgnoreRepeat is not smaller than the number of songs to choose from (the playlist,
+        /// or else all loaded songs), the repeat check is skipped completely.
         /// </summary>
         public int IgnoreRepeat { get; set; }     // Specifies the lenght of lastPlayed songs list. Repeat of one or less
                                                         // means that it will choose one at random and have this song
@@ -60,7 +60,7 @@ namespace SilentEngine.Sound
             songs = new List<Song>();
             currentPlaylist = new List<int>();
             lastPlayed = new List<int>();
-            currentSong = 0;
+            currentSong = -1;
 
             currentVol = 1f;
             Volumen = 1f;
@@ -89,13 +89,15 @@ namespace SilentEngine.Sound
         }
 
         /// <summary>
-        /// Playlist and history indices are not cleared, so they can point past the end of the list
-        /// afterwards.
+        /// Playlist and history indices are cleared with the songs they point to.
         /// </summary>
         public void RemoveAll()
         {
             while(songs.Count != 0)
                 songs.RemoveAt(0);
+            currentPlaylist.Clear();
+            lastPlayed.Clear();
+            currentSong = -1;
         }
 
         /// <summary>
@@ -105,12 +107,17 @@ namespace SilentEngine.Sound
         public void Remove(string name)
         {
             // Stepping back after RemoveAt makes sure the song that moved into this slot is
-            // checked too. Stored indices into songs are not adjusted.
+            // checked too. Stored indices into songs move down with the songs after the removed
+            // one, which leaves the playlist and the history.
             for (int index = 0; index < songs.Count; index++)
             {
                 if (songs[index].Name.Contains(name))
                 {
                     songs.RemoveAt(index);
+                    currentPlaylist = currentPlaylist.FindAll(i => i != index).ConvertAll(i => i > index ? i - 1 : i);
+                    lastPlayed = lastPlayed.FindAll(i => i != index).ConvertAll(i => i > index ? i - 1 : i);
+                    if (currentSong >= index && currentSong > 0)
+                        currentSong--;
                     index--;
                 }
             }
@@ -197,8 +204,8 @@ namespace SilentEngine.Sound
             // First search in every playlist
             if (currentPlaylist.Count == 0)
             {
-                // Moves on before returning, so the very first song chosen in iterative mode is
-                // index 1, not 0.
+                // Moves on before returning; currentSong starts before the first song, so the
+                // very first song chosen in iterative mode is index 0.
                 currentSong++;
 
                 if (currentSong >= songs.Count)
@@ -261,8 +268,8 @@ namespace SilentEngine.Sound
             // The song to search
             currentSong = -1;
 
-            // Loops until a song outside the last IgnoreRepeat picks is drawn. If the playlist has
-            // no more distinct songs than IgnoreRepeat, this never ends.
+            // Loops until a song outside the last IgnoreRepeat picks is drawn. The check is made
+            // only when there are more songs to choose from than IgnoreRepeat, so it ends.
             while (currentSong == -1)
             {
                 // Depending on playlist
@@ -276,7 +283,7 @@ namespace SilentEngine.Sound
                 }
 
                 // See if song ignoring mode is high enough
-                if (songs.Count > IgnoreRepeat)
+                if ((currentPlaylist.Count != 0 ? currentPlaylist.Count : songs.Count) > IgnoreRepeat)
                 {
                     // Look through last played songs, if the found one shall be skipped
                     for (int index = 0; index < IgnoreRepeat && index < lastPlayed.Count; index++)

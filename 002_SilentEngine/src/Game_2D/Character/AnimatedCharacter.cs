@@ -101,7 +101,8 @@ namespace SilentEngine.Game_2D.Character
                     this._Animation.AnimationDat = this._AnimationData[i];
                     this._IsInAnimation = true;
                     // SetAnimation sets _IsInAnimation, so the next Update does not add the
-                    // handler a second time.
+                    // handler a second time; one that Update has already added is removed first.
+                    this._Animation.AnimationFinished -= this.IsFinished;
                     this._Animation.AnimationFinished += this.IsFinished;
 
                     break;

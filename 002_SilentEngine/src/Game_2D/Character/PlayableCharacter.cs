@@ -42,6 +42,11 @@ namespace SilentEngine.Game_2D.Character
         protected float _CurrentZSpeed;
 
         /// <summary>
+        /// The height of the jump with its fraction, so small steps add up
+        /// </summary>
+        private float _CurrentZ;
+
+        /// <summary>
         /// Is the character jumping?
         /// </summary>
         protected bool _IsJumping;
@@ -189,6 +194,7 @@ namespace SilentEngine.Game_2D.Character
             {
                 _IsJumping = true;
                 _CurrentZSpeed = _JumpHeight;
+                _CurrentZ = Z;
             }
         }
 
@@ -204,9 +210,10 @@ namespace SilentEngine.Game_2D.Character
                     // Gravity is subtracted once per frame; the device scales it by the frame's
                     // elapsed time.
                     _CurrentZSpeed -= (float)gravity;
-                    // The int cast truncates, so very small speeds or frame times give no change
-                    // in Z.
-                    Z += (int)(_CurrentZSpeed * (float)gametime.ElapsedGameTime.TotalSeconds);
+                    // The height is summed with its fraction and then cut to whole pixels, so
+                    // very small speeds or frame times still move Z over several frames.
+                    _CurrentZ += _CurrentZSpeed * (float)gametime.ElapsedGameTime.TotalSeconds;
+                    Z = (int)_CurrentZ;
                 }
                 else
                 {

@@ -124,7 +124,8 @@ namespace SilentEngine.Game_2D.Collision
         {
             get
             {
-                return base.Y;
+                // The ground Y, as set, so a relative step does not take Z along.
+                return _YCoordinate;
             }
             set
             {

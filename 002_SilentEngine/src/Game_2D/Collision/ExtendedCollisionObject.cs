@@ -41,6 +41,8 @@ namespace SilentEngine.Game_2D.Collision
         private int _CurrentAnimation;
         //destoryed animation
         private int _Destroyed;
+        //Type before a crash or destruction changed it
+        private string _StartType;
 
         /// <summary>
         /// Delegate for extra object
@@ -116,6 +118,7 @@ namespace SilentEngine.Game_2D.Collision
             //Starting position
             this.StartPositionX = this.X;
             this.StartPositionY = this.Y;
+            this._StartType = this.Type;
             // An empty array replaces null so later Length checks work; Attribute[0] is still read
             // by movers and adders, which then need real values.
             if (Attribute == null)
@@ -152,12 +155,16 @@ namespace SilentEngine.Game_2D.Collision
             // The new X is an offset from the position recorded in Initialize.
             X = x + StartPositionX;
             _CurrentAnimation = 0;
+            _Elapsed = 0;
             Crashed = false;
             _Destroyed = 0;
+            Type = _StartType;
 
             // A fresh Animation drops any AnimationFinished handlers attached to the old one,
-            // including the crash-to-destroyed handler.
+            // including the crash-to-destroyed handler, so a looping animation attaches its own
+            // again.
             _Animation = new Animation(AnimationDatas[0]);
+            _loopAnim = false;
         }
 
         /// <summary>

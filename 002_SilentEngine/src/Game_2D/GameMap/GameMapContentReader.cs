@@ -164,7 +164,7 @@ namespace SilentEngine.Game_2D.GameMap
                 // The attribute count is read even when no attributes follow.
                 spriteCount = input.ReadInt32();
                 //Charakteristische Attribute einlesen
-                if (layersLength != 0)
+                if (spriteCount != 0)
                 {
                     gmo.CollisionObjects[i].Attribute = new float[spriteCount];
                     for (int j = 0; j < spriteCount; j++)

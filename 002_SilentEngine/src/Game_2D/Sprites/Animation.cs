@@ -49,11 +49,13 @@ namespace SilentEngine.Game_2D.Sprites
             this._AnimationData.Row = row;
             this._AnimationData.StartColumn = startColumn;
             this._AnimationData.EndColumn = endColumn;
+            this._CurrentColumn = startColumn;
         }
 
         public Animation(AnimationData animationData)
         {
             this._AnimationData = animationData;
+            this._CurrentColumn = animationData.StartColumn;
         }
 
         #region Properties

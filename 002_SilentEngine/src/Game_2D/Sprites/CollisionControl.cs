@@ -13,9 +13,9 @@ namespace SilentEngine.Game_2D.Sprites
         /// </summary>
         public virtual bool Collision(Sprite sprite1, Sprite sprite2)
         {
-            // Only the corners of sprite2 are tested against sprite1, so an overlap where neither
-            // sprite has a corner inside the other, as in a cross shape, is not detected, and the
-            // result can depend on argument order.
+            // The corners of sprite2 are tested against sprite1 first; an overlap where no corner
+            // of sprite2 lies inside sprite1, as in a cross shape or with sprite1 inside sprite2,
+            // is found by the overlap of both spans below.
             if (ContainsPoint(sprite1, sprite2.X, sprite2.Y))
             {
                 return true;
@@ -32,7 +32,8 @@ namespace SilentEngine.Game_2D.Sprites
             {
                 return true;
             }
-            return false;
+            return sprite2.X <= sprite1.X + sprite1.Width && sprite1.X <= sprite2.X + sprite2.Width
+                && sprite2.Y <= sprite1.Y + sprite1.Height && sprite1.Y <= sprite2.Y + sprite2.Height;
         }
 
         /// <summary>
@@ -56,7 +57,9 @@ namespace SilentEngine.Game_2D.Sprites
             {
                 return true;
             }
-            return false;
+            // No corner of the rectangle inside the sprite: they still overlap where both spans do.
+            return rect.X <= sprite.X + sprite.Width && sprite.X <= rect.X + rect.Width
+                && rect.Y <= sprite.Y + sprite.Height && sprite.Y <= rect.Y + rect.Height;
         }
 
         /// <summary>

@@ -35,9 +35,8 @@ namespace SilentEngine.Game_2D.Sprites
         {
             BoundsActive = true;
             UpperLeftBound = new Vector2(viewport.X, viewport.Y);
-            // The lower right bound takes the viewport's Width and Height, not X plus Width, so it
-            // only matches the viewport's right and bottom edges when the viewport starts at 0,0.
-            LowerRightBound = new Vector2(viewport.Width, viewport.Height);
+            // The lower right bound is the viewport's right and bottom edge, wherever it starts.
+            LowerRightBound = new Vector2(viewport.X + viewport.Width, viewport.Y + viewport.Height);
         }
 
         /// <summary>
@@ -92,9 +91,9 @@ namespace SilentEngine.Game_2D.Sprites
         {
             if (BoundsActive)
             {
-                // The test is made before the step, so the sprite can end up to one step past the
-                // left bound; the next call snaps it back onto the bound.
-                if (X > UpperLeftBound.X)
+                // The test is made after the step, so a step past the left bound ends on the
+                // bound.
+                if (X - speed > UpperLeftBound.X)
                 {
                     // Nothing limits speed, so a negative value moves the sprite the other way
                     // without any bound check in that direction.
@@ -120,8 +119,9 @@ namespace SilentEngine.Game_2D.Sprites
             if (BoundsActive)
             {
                 // The right edge is X plus Width, so the sprite stays fully inside; for example, a
-                // bound of 800 and a width of 64 snaps X to 736.
-                if ((X + Width) < LowerRightBound.X)
+                // bound of 800 and a width of 64 snaps X to 736. As with the left bound, the test
+                // is made after the step.
+                if ((X + speed + Width) < LowerRightBound.X)
                 {
                     X = X + speed;
                 }
@@ -147,7 +147,7 @@ namespace SilentEngine.Game_2D.Sprites
         {
             if (BoundsActive)
             {
-                if (Y > UpperLeftBound.Y)
+                if (Y - speed > UpperLeftBound.Y)
                 {
                     Y = Y - speed;
                 }
@@ -171,9 +171,8 @@ namespace SilentEngine.Game_2D.Sprites
         {
             if (BoundsActive)
             {
-                // Like MoveRight, the bottom edge is Y plus Height, and the sprite may overshoot
-                // by up to one step before it is snapped back.
-                if ((Y + Height) < LowerRightBound.Y)
+                // Like MoveRight, the bottom edge is Y plus Height, tested after the step.
+                if ((Y + speed + Height) < LowerRightBound.Y)
                 {
                     Y = Y + speed;
                 }

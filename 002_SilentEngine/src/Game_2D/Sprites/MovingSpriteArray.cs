@@ -244,12 +244,11 @@ namespace SilentEngine.Game_2D.Sprites
         #region ICloneable Members
 
         /// <summary>
-        /// A shallow copy: the clone shares the sprite array with the original, so moving one also
-        /// moves the other.
+        /// The clone gets its own copies of the sprites, so moving one does not move the other.
         /// </summary>
         public override object Clone()
         {
-            return MemberwiseClone();
+            return base.Clone();
         }
 
         #endregion

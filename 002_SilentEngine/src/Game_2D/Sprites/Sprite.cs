@@ -60,10 +60,9 @@ namespace SilentEngine.Game_2D.Sprites
             // Only size and texture are copied; sheet position restarts at 0,0 and X, Y are 0.
             this._Tile = new Rectangle(0, 0, sprite.Width, sprite.Height);
             this._CurrentTile = new Rectangle(0, 0, sprite.TileWidth, sprite.TileHeight);
-            // Current tile width and height are taken from the sprite size, not its tile size,
-            // while the source rectangle uses the tile size.
-            this._CurrentTileWidth = sprite.Width;
-            this._CurrentTileHeight = sprite.Height;
+            // Current tile width and height are the tile size, as the source rectangle uses.
+            this._CurrentTileWidth = sprite.TileWidth;
+            this._CurrentTileHeight = sprite.TileHeight;
             this.ColorFilter = sprite.ColorFilter; //No change
             this._Width = _Tile.Width;
             this._Height = _Tile.Height;
@@ -139,8 +138,8 @@ namespace SilentEngine.Game_2D.Sprites
                 _CurrentTileWidth = value;
                 _CurrentTile = new Rectangle((int)_PosOnSheet.X, (int)_PosOnSheet.Y, _CurrentTileWidth, _CurrentTileHeight);
                 // The drawn size follows the tile size, so one tile is drawn at its own pixel
-                // size.
-                _Tile.Width = _CurrentTileWidth;
+                // size, and scaling starts from it.
+                Width = _CurrentTileWidth;
             }
         }
 
@@ -154,7 +153,7 @@ namespace SilentEngine.Game_2D.Sprites
             {
                 _CurrentTileHeight = value;
                 _CurrentTile = new Rectangle((int)_PosOnSheet.X, (int)_PosOnSheet.Y, _CurrentTileWidth, _CurrentTileHeight);
-                _Tile.Height = _CurrentTileHeight;
+                Height = _CurrentTileHeight;
             }
         }
 
@@ -263,9 +262,8 @@ namespace SilentEngine.Game_2D.Sprites
         /// </summary>
         public float Alpha 
         {
-            // Reads the stored unfaded alpha, not the faded one, so it does not reflect the last
-            // Alpha set.
-            get { return this._Alpha / 255.0f; }
+            // Reads the alpha currently applied, so a fade can go on from it.
+            get { return this._ColorFilter.A / 255.0f; }
             set 
             {
                 // Colour channels are scaled with alpha too, giving premultiplied colour as

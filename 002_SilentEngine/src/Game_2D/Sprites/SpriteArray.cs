@@ -41,6 +41,11 @@ namespace SilentEngine.Game_2D.Sprites
         /// Color filter
         /// </summary>
         private Color _ColorFilter;
+
+        /// <summary>
+        /// The scaling last given to the sprites, which scale from their unscaled size
+        /// </summary>
+        private float _ScaleX = 1, _ScaleY = 1;
         #endregion
 
         #region Properties
@@ -98,13 +103,18 @@ namespace SilentEngine.Game_2D.Sprites
         /// </summary>
         public SpriteArray(SpriteArray sprite)
         {
-            // Only the sprites are cloned; the width, height, distance and color filter keep their
-            // default values in the new array.
+            // The sprites are cloned at their unscaled size; distance and color filter are taken
+            // over, and the clones are measured and laid out as in the other constructors.
             _SpriteArray = new Sprite[sprite.Length];
             for (int i = 0; i < sprite.Length; i++)
             {
                 _SpriteArray[i] = (Sprite)sprite[i].Clone();
             }
+            _Distance = sprite.Distance;
+            _ColorFilter = sprite.ColorFilter;
+            CalcWidth();
+            _Height = _SpriteArray[0].Height;
+            X = 0;
 
         }
         #endregion
@@ -186,9 +196,9 @@ namespace SilentEngine.Game_2D.Sprites
             }
             set
             {
-                // The scale is relative to the current total width, which includes the distances,
-                // so each set works from the last result rather than from the original width.
-                float scale = (float)value / (float)_Width;
+                // The sprites scale from their unscaled size, so the scale they have now is taken
+                // into account; the distances in the total width are not scaled.
+                float scale = _ScaleX * (value - Length * Distance) / (float)(_Width - Length * Distance);
                 ScaleX = scale;
             }
         }
@@ -205,7 +215,7 @@ namespace SilentEngine.Game_2D.Sprites
             }
             set
             {
-                float scale = (float)value / (float)_Height;
+                float scale = _ScaleY * value / (float)_Height;
                 ScaleY = scale;
             }
         }
@@ -217,6 +227,7 @@ namespace SilentEngine.Game_2D.Sprites
         {
             set
             {
+                _ScaleX = value;
                 _Width = 0;
                 foreach (Sprite sprite in _SpriteArray)
                 {
@@ -236,6 +247,7 @@ namespace SilentEngine.Game_2D.Sprites
         {
             set
             {
+                _ScaleY = value;
                 foreach (Sprite sprite in _SpriteArray)
                 {
                     sprite.ScaleY = value;
@@ -290,9 +302,8 @@ namespace SilentEngine.Game_2D.Sprites
         {
             get
             {
-                // The alpha is read from the stored color filter, while the setter changes only
-                // the sprites, so a value that was set is not returned here.
-                return _ColorFilter.A / 255f;
+                // The setter changes the sprites, so the alpha is read from them.
+                return _SpriteArray[0].Alpha;
             }
             set
             {
@@ -311,12 +322,15 @@ namespace SilentEngine.Game_2D.Sprites
         public void Invert()
         {
             // A shallow copy of the array is used as the source, so the reversal does not read
-            // slots it has already overwritten.
+            // slots it has already overwritten. The sprites are then laid out again in the new
+            // order from the same X.
+            int x = X;
             Sprite[] TempArray = (Sprite[])_SpriteArray.Clone();
             for (int i = 0; i < _SpriteArray.Length; i++)
             {
                 _SpriteArray[i] = TempArray[_SpriteArray.Length - i - 1];
             }
+            X = x;
         }
 
         /// <summary>
@@ -331,8 +345,18 @@ namespace SilentEngine.Game_2D.Sprites
         }
         public virtual Object Clone()
         {
-            // A member-wise clone shares the same sprite array with the original.
-            return this.MemberwiseClone();
+            // The clone gets its own copies of the sprites, at their current size and place, so
+            // moving or scaling it leaves the original as it is.
+            SpriteArray clone = (SpriteArray)this.MemberwiseClone();
+            clone._SpriteArray = new Sprite[Length];
+            for (int i = 0; i < Length; i++)
+            {
+                clone._SpriteArray[i] = new Sprite(_SpriteArray[i]);
+                clone._SpriteArray[i].X = _SpriteArray[i].X;
+                clone._SpriteArray[i].Y = _SpriteArray[i].Y;
+            }
+            clone._ScaleX = clone._ScaleY = 1;
+            return clone;
         }
         #endregion
 
