@@ -135,9 +135,9 @@ namespace Football.Character
             {
                 // HighJump doubles the jump height; the added amount is stored so ResetPowerUp can
                 // subtract exactly that.
-                this.mUp = (int)this.JumpHeight;
+                this.mUp = this.JumpHeight;
 
-                this.JumpHeight += (int)mUp;
+                this.JumpHeight += mUp;
 
                 // NoJump and HighJump together cancel each other out; both are removed.
                 CheckPowerOverload();

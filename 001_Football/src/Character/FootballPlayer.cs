@@ -196,7 +196,7 @@ namespace Football.Character
                     // Step sound interval: seconds per frame times half the run frame count, so
                     // one step sound per half run cycle. E.g. 10 pictures per second, columns 0 to
                     // 7 gives 0.1 * 4 = 0.4 s. Integer division drops the odd frame.
-                    this.mStepInterval = (float)1.0f / (aD.PicturesPerSecond) * (int)((aD.EndColumn - aD.StartColumn + 1) / 2);
+                    this.mStepInterval = 1.0f / (aD.PicturesPerSecond) * ((aD.EndColumn - aD.StartColumn + 1) / 2);
                     break;
                 }
             }

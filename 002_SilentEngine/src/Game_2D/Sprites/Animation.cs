@@ -169,9 +169,9 @@ namespace SilentEngine.Game_2D.Sprites
 
             // At most one frame moves per call, so if frames take longer than 1/rate the animation
             // falls behind. At 10 pictures per second a frame lasts 0.1 s.
-            if (this._ElapsedTime > 1.0f / (float)this.PicturesPerSecond)
+            if (this._ElapsedTime > 1.0f / this.PicturesPerSecond)
             {
-                this._ElapsedTime -= 1.0f / (float)this.PicturesPerSecond;
+                this._ElapsedTime -= 1.0f / this.PicturesPerSecond;
 
                 if (this._CurrentColumn == this.EndColumn)
                 {

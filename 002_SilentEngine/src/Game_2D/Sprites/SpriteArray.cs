@@ -192,13 +192,13 @@ namespace SilentEngine.Game_2D.Sprites
         {
             get
             {
-                return _Width; ;
+                return _Width;
             }
             set
             {
                 // The sprites scale from their unscaled size, so the scale they have now is taken
                 // into account; the distances in the total width are not scaled.
-                float scale = _ScaleX * (value - Length * Distance) / (float)(_Width - Length * Distance);
+                float scale = _ScaleX * (value - Length * Distance) / (_Width - Length * Distance);
                 ScaleX = scale;
             }
         }
@@ -215,7 +215,7 @@ namespace SilentEngine.Game_2D.Sprites
             }
             set
             {
-                float scale = _ScaleY * value / (float)_Height;
+                float scale = _ScaleY * value / _Height;
                 ScaleY = scale;
             }
         }
