@@ -57,7 +57,6 @@ namespace Football
 
             CharacterObject cO = base.Game.Content.Load<CharacterObject>(_charName + "Data");
             _character = new ExtendedFootballPlayer(game, cO, info, characterName);
-            cO = null;
 
             _powerUpTime = 4;
 

@@ -225,9 +225,7 @@ namespace Football.Character
 
                     // Flicker while invulnerable: alpha is |cos(t²)|, so it blinks faster as the
                     // remaining time is larger and settles as it counts down to zero.
-                    var func = (float)Math.Abs(Math.Cos(this.mBlingTime * this.mBlingTime));
-
-                    this.Alpha = func;
+                    this.Alpha = (float)Math.Abs(Math.Cos(this.mBlingTime * this.mBlingTime));
                 }
                 else
                 {
