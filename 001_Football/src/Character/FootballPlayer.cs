@@ -132,14 +132,14 @@ namespace Football.Character
 
         private event EndBling EndUpBling
         {
-            add { this.mEndBling = (EndBling)Delegate.Combine(this.mEndBling, value); }
-            remove { this.mEndBling = (EndBling)Delegate.Remove(this.mEndBling, value); }
+            add { this.mEndBling += value; }
+            remove { this.mEndBling -= value; }
         }
 
         private event EndCrash EndUpCrash
         {
-            add { this.mEndCrash = (EndCrash)Delegate.Combine(this.mEndCrash, value); }
-            remove { this.mEndCrash = (EndCrash)Delegate.Remove(this.mEndCrash, value); }
+            add { this.mEndCrash += value; }
+            remove { this.mEndCrash -= value; }
         }
 
         #endregion Event

@@ -47,8 +47,8 @@ namespace Football.PowerUps
 
         public event PowerUpHandler PowerDownDispatcher
         {
-            add { this.powerDownDispatcher = (PowerUpHandler)System.Delegate.Combine(this.powerDownDispatcher, value); }
-            remove { this.powerDownDispatcher = (PowerUpHandler)System.Delegate.Remove(this.powerDownDispatcher, value); }
+            add { this.powerDownDispatcher += value; }
+            remove { this.powerDownDispatcher -= value; }
         }
 
         #endregion Events
