@@ -204,26 +204,26 @@ namespace Football
                         bonus = 2;
                     }
 
-                    int bonus2;
+                    int distanceBonus;
                     // The distance score is always positive: ten times the absolute value of
                     // (AbsoluteX + character X). For example, AbsoluteX = -500 and X = 200 give
                     // 3000.
                     if (this.AbsoluteX + this._character.X < 0)
                     {
-                        bonus2 = -(this.AbsoluteX + this._character.X) * 10;
+                        distanceBonus = -(this.AbsoluteX + this._character.X) * 10;
                     }
                     else
                     {
-                        bonus2 = (this.AbsoluteX + this._character.X) * 10;
+                        distanceBonus = (this.AbsoluteX + this._character.X) * 10;
                     }
 
                     if (this._gameMode == GameMode.Saison)
                     {
-                        this.FinishedGame(bonus + bonus2);
+                        this.FinishedGame(bonus + distanceBonus);
                     }
                     else
                     {
-                        this.FinishedGame(bonus2);
+                        this.FinishedGame(distanceBonus);
                     }
                 }
 

@@ -13,7 +13,7 @@ namespace Football
         private static InformationSet info;
         private static PlayerIndex _player;
         public static bool Saving = true;
-        private static AsyncCallback ab, ac;
+        private static AsyncCallback selectorCallback, saveCallback;
 
         private StorageXbox(Game game)
         {
@@ -71,7 +71,7 @@ namespace Football
                 // Subscribed on every load with saving on; a second LoadData call adds a second
                 // handler.
                 SignedInGamer.SignedOut += new EventHandler<SignedOutEventArgs>(HandleSignOut);
-                ab = result =>
+                selectorCallback = result =>
                 {
                     // A null device means the player cancelled the selector, which turns saving
                     // off for the session.
@@ -197,7 +197,7 @@ namespace Football
                         Saving = false;
                     }
                 };
-                StorageDevice.BeginShowSelector(player, ab, null);
+                StorageDevice.BeginShowSelector(player, selectorCallback, null);
             }
 
             return info;
@@ -216,7 +216,7 @@ namespace Football
                 StorageDevice device = storageDevice;
                 if (device != null)
                 {
-                    ac = openResult =>
+                    saveCallback = openResult =>
                     {
                         using (StorageContainer container = device.EndOpenContainer(openResult))
                         {
@@ -282,7 +282,7 @@ namespace Football
                     };
                     // Looks up the gamertag again; this needs the same player still signed in at
                     // save time.
-                    device.BeginOpenContainer("Footboholics" + SignedInGamer.SignedInGamers[_player].Gamertag, ac, null);
+                    device.BeginOpenContainer("Footboholics" + SignedInGamer.SignedInGamers[_player].Gamertag, saveCallback, null);
                 }
             }
         }

@@ -11,7 +11,7 @@ namespace Football.Character
         private float mPowerUpTime;
         private float mPowerDownTime;
 
-        private int mUp;
+        private int mHighJumpBonus;
 
         protected string mTeam;
 
@@ -135,9 +135,9 @@ namespace Football.Character
             {
                 // HighJump doubles the jump height; the added amount is stored so ResetPowerUp can
                 // subtract exactly that.
-                this.mUp = this.JumpHeight;
+                this.mHighJumpBonus = this.JumpHeight;
 
-                this.JumpHeight += mUp;
+                this.JumpHeight += mHighJumpBonus;
 
                 // NoJump and HighJump together cancel each other out; both are removed.
                 CheckPowerOverload();
@@ -171,7 +171,7 @@ namespace Football.Character
         {
             if (this.ActivePowerUp == PowerUp.HighJump)
             {
-                this.JumpHeight -= this.mUp;
+                this.JumpHeight -= this.mHighJumpBonus;
             }
 
             this.ActivePowerUp = PowerUp.None;

@@ -127,34 +127,34 @@ namespace Football.PowerUps
 
                 if (this.slotFillTime <= 0)
                 {
-                    PowerUp upCoolPower = this.tombola.Tombolate(this.tombolaLuck);
+                    PowerUp power = this.tombola.Tombolate(this.tombolaLuck);
 
                     // Results below BadIndex are rewards placed into the spinning slot; the rest
                     // are penalties shown large and announced by sound.
-                    if ((int)upCoolPower < this.tombola.BadIndex)
+                    if ((int)power < this.tombola.BadIndex)
                     {
-                        this.FillSlot(upCoolPower);
+                        this.FillSlot(power);
                         // Rewards are sent to listeners as None, so the dispatcher only receives
                         // real penalties.
-                        upCoolPower = PowerUp.None;
+                        power = PowerUp.None;
                     }
                     else
                     {
-                        this.ActivePowerDown = upCoolPower;
+                        this.ActivePowerDown = power;
                         this.badElapsed = this.badShow;
                         FXPlayer.Play(this.badSound);
                     }
 
-                    if (upCoolPower == PowerUp.Eater)
+                    if (power == PowerUp.Eater)
                     {
                         // Eater is shown as a penalty but only removes a slot, then dispatches
                         // None.
                         this.tombola.DestroyRandomSlot();
-                        upCoolPower = PowerUp.None;
+                        power = PowerUp.None;
                     }
 
                     if (this.powerDownDispatcher != null)
-                        this.powerDownDispatcher(upCoolPower);
+                        this.powerDownDispatcher(power);
 
                     this.tombolaActive = -1;
                 }
