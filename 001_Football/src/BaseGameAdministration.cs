@@ -84,7 +84,7 @@ namespace Football
             _character.gravity = _gravity;
 
             _powerUpHUD = new PowerUpHUD(base.Game, 2, Arrangement.Horizontal, new Vector2(120, 70),
-                5, _character.Luck, _powerUpTime);
+                (int)PowerUp.SpeedUp, _character.Luck, _powerUpTime);
 
             _powerUpHUD.PowerDownDispatcher += new PowerUpHandler(HandleBadLuck);
 
